@@ -1,0 +1,10 @@
+namespace Core.Helpers
+{
+	public interface IReadyNotifier
+	{
+		/// <summary>
+		/// True once the object can be used.
+		/// </summary>
+		bool IsReady { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Core
+{
+	public interface INativeUIHelper
+	{
+		/// <summary>
+		/// Refreshes platform controls after shared state changes.
+		/// </summary>
+		void UpdateNativeUIComponents ();
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Net.Http;
+using System.IO;
+
+namespace Core
+{
+    public class NonUrlEncodedFormHttpHelper
+    {
+        public static StreamContent GetNonUrlEncodedContent(IEnumerable<KeyValuePair<string, string>> formData)
+        {
+            var sb = new StringBuilder();
+            // Each marker line is the header's boundary value with two extra leading dashes, so
+            // changing either means changing both. With no fields, the body holds only this line.
+            sb.AppendLine("------SkillDrumMobileA0NWgz2aYOOJhe3W");
+            foreach (var item in formData)
+            {
+                sb.AppendLine("Content-Disposition: form-data; name=\"" + item.Key + "\"");
+                sb.AppendLine("");
+                sb.AppendLine(item.Value);
+                sb.AppendLine("------SkillDrumMobileA0NWgz2aYOOJhe3W");
+            }
+
+
+            var stringContent = new StreamContent(NonUrlEncodedFormHttpHelper.GenerateStreamFromString(sb.ToString()));
+            stringContent.Headers.Add("Content-Type", "multipart/form-data; boundary=----SkillDrumMobileA0NWgz2aYOOJhe3W");
+
+            return stringContent;
+        }
+
+        //Used for POST request content
+        private static Stream GenerateStreamFromString(string s)
+        {
+            // The writer is not disposed because that would also close the stream the returned
+            // content reads.
+            var stream = new MemoryStream();
+            var writer = new StreamWriter(stream);
+            writer.Write(s);
+            writer.Flush();
+            // Rewinds so sending reads from the start.
+            stream.Position = 0;
+            return stream;
+        }
+    }
+}
