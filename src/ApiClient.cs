@@ -495,6 +495,7 @@ namespace Core
 
                 return new ApiResponse<T>()
                 {
+                    Success = response.IsSuccessStatusCode,
                     Data = result,
                     RawResult = responseText,
                     StatusCode = response != null ? response.StatusCode : HttpStatusCode.BadGateway,
@@ -540,6 +541,7 @@ namespace Core
 
                 return new ApiResponse<T>()
                 {
+                    Success = response.IsSuccessStatusCode,
                     Data = result,
                     RawResult = responseText,
                     StatusCode = response != null ? response.StatusCode : HttpStatusCode.BadGateway,
@@ -628,6 +630,7 @@ namespace Core
 
                     return new ApiResponse<T>()
                     {
+                        Success = response.IsSuccessStatusCode,
                         Data = result,
                         RawResult = responseText,
                         StatusCode = response != null ? response.StatusCode : HttpStatusCode.BadGateway,
@@ -674,7 +677,7 @@ namespace Core
                 bool success = await RetryLogin();
                 if (success)
                 {
-                    return await PostWithRetries(fullUrl, content, retries, SkipAuthFailureRetry, isRetryAfterLogin, timeout);
+                    return await PostWithRetries(fullUrl, content, retries, SkipAuthFailureRetry, true, timeout);
                 }
             }
 
@@ -719,7 +722,7 @@ namespace Core
                 bool success = await RetryLogin();
                 if (success)
                 {
-                    return await PostWithRetries(fullUrl, content, retries, SkipAuthFailureRetry, isRetryAfterLogin, timeout);
+                    return await PutWithRetries(fullUrl, content, retries, SkipAuthFailureRetry, true, timeout);
                 }
             }
 

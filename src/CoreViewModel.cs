@@ -31,6 +31,10 @@ namespace Core
 		protected Dictionary<string, Command> commands = new Dictionary<string, Command>();
 		protected readonly Core.Services.IRealtimeService _realtimeService;
 		private static ITranslate _translator;
+		static CoreViewModel()
+		{
+			ViewFactory.Register<Views.LogViewer, LoggingPageViewModel>();
+		}
 		public CoreViewModel()
 		{
 			Analytics = DependencyService.Get<IAnalytics>();

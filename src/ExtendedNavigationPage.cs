@@ -19,9 +19,9 @@ namespace Core
 		/// A removed page's ViewModel gets HandleClose. Then the page left on top has its
 		/// CoreViewModel refreshed, which also logs a page view.
 		/// </summary>
-		protected override void OnChildRemoved(Element child)
+		protected override void OnChildRemoved(Element child, int oldLogicalIndex)
 		{
-			base.OnChildRemoved(child);
+			base.OnChildRemoved(child, oldLogicalIndex);
 			if (child is Page)
 			{
 				var page = (Page)child;

@@ -14,6 +14,14 @@ namespace Core
 	/// </summary>
 	public delegate void ShareServiceCompletedDelegate(ShareChannel shareType, bool completed);
 
+	public interface IShareService
+	{
+		/// <summary>
+		/// Hands the text to the platform's share sheet.
+		/// </summary>
+		void Share(string text);
+	}
+
 	public interface xxIEmailService
 	{
 		bool CanSend { get;  } 

@@ -1,0 +1,8 @@
+namespace Core.Models
+{
+	public enum MessageType
+	{
+		Info,
+		Error,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Core.Services
+{
+	public interface IAnalytics
+	{
+		/// <summary>
+		/// Records that a screen was shown.
+		/// </summary>
+		void SendView(string screenName);
+	}
+}
