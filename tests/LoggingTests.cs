@@ -66,8 +66,12 @@ namespace Core.Tests
             var logs = Assert.IsType<LoggingPageViewModel>(viewer.BindingContext);
             var grid = (Grid)viewer.Content;
             var buttons = ((StackLayout)grid.Children[1]).Children.Cast<Button>().ToDictionary(b => b.Text);
-            Assert.Same(logs.LogData, ((ExtendedListView)grid.Children[4]).ItemsSource);
-            Assert.Equal("for the viewer", logs.LogData.First().Message);
+            var list = (ExtendedListView)grid.Children[4];
+            Assert.Same(logs.LogData, list.ItemsSource);
+            var cell = (ExtendedViewCell)list.ItemTemplate.CreateContent();
+            cell.BindingContext = logs.LogData.First();
+            Assert.Equal(new[] { logs.LogData.First().DisplayCreated, "for the viewer" }, ((StackLayout)cell.View).Children.Cast<Label>().Select(l => l.Text));
+            Assert.False(cell.CanSelect);
             Assert.Equal(Logger.Entries.Count, logs.LogData.Count);
 
             Phone.Shared.Clear();
