@@ -139,6 +139,21 @@ namespace Core
         }
 
         /// <summary>
+        /// Sending may dispose or use up the content it sends, so each attempt of PostWithRetries
+        /// and PutWithRetries sends a fresh copy of the body and its headers, and the original
+        /// stays whole for the next attempt and the repeat after re-login.
+        /// </summary>
+        private static async Task<HttpContent> CopyContent(HttpContent content)
+        {
+            var copy = new ByteArrayContent(await content.ReadAsByteArrayAsync());
+            foreach (var header in content.Headers)
+            {
+                copy.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            }
+            return copy;
+        }
+
+        /// <summary>
         /// The default declines to re-login, so a 401 is returned as is. An override that returns
         /// true should refresh AuthToken first, because the repeat builds a new client and reads
         /// the token again.
@@ -657,8 +672,8 @@ namespace Core
             {
                 try
                 {
-                    // The same content object is posted on every attempt.
-                    response = await client.PostAsync(fullUrl, content);
+                    // Every attempt posts the same body, copied from content.
+                    response = await client.PostAsync(fullUrl, await CopyContent(content));
                 }
                 catch (Exception ex)
                 {
@@ -704,7 +719,7 @@ namespace Core
             {
                 try
                 {
-                    response = await client.PutAsync(fullUrl, content);
+                    response = await client.PutAsync(fullUrl, await CopyContent(content));
                 }
                 catch (Exception ex)
                 {

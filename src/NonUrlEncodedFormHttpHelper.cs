@@ -13,14 +13,17 @@ namespace Core
             var sb = new StringBuilder();
             // Each marker line is the header's boundary value with two extra leading dashes, so
             // changing either means changing both. With no fields, the body holds only this line.
-            sb.AppendLine("------SkillDrumMobileA0NWgz2aYOOJhe3W");
+            // Lines end in CRLF, as multipart requires on every platform.
+            sb.Append("------SkillDrumMobileA0NWgz2aYOOJhe3W\r\n");
             foreach (var item in formData)
             {
-                sb.AppendLine("Content-Disposition: form-data; name=\"" + item.Key + "\"");
-                sb.AppendLine("");
-                sb.AppendLine(item.Value);
-                sb.AppendLine("------SkillDrumMobileA0NWgz2aYOOJhe3W");
+                sb.Append("Content-Disposition: form-data; name=\"" + item.Key + "\"\r\n");
+                sb.Append("\r\n");
+                sb.Append(item.Value + "\r\n");
+                sb.Append("------SkillDrumMobileA0NWgz2aYOOJhe3W\r\n");
             }
+            // The last marker line gets two trailing dashes, which close the body.
+            sb.Insert(sb.Length - 2, "--");
 
 
             var stringContent = new StreamContent(NonUrlEncodedFormHttpHelper.GenerateStreamFromString(sb.ToString()));

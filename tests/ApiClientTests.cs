@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Pipelines;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
@@ -95,6 +97,14 @@ namespace Core.Tests
                 Assert.True(put.Success);
                 Assert.Equal(5, put.Data.Count);
                 Assert.Equal(new[] { "PUT Bearer t1", "PUT Bearer t2" }, Requests("/api/relogin/put").Select(r => r.Method + " " + r.Headers["Authorization"]));
+
+                // A body that can be read only once, such as a piped one, is sent whole again.
+                var pipe = new Pipe();
+                await pipe.Writer.WriteAsync("{\"Count\":6}"u8.ToArray());
+                await pipe.Writer.CompleteAsync();
+                var piped = await new Client("t1") { NewToken = "t2" }.PostWithRetries(Phone.Backend.Url + "/api/relogin/piped", new StreamContent(pipe.Reader.AsStream()));
+                Assert.Equal(HttpStatusCode.OK, piped.StatusCode);
+                Assert.Equal(6, (await api.GetAsync<Item>("relogin/piped")).Data.Count);
 
                 // A server that still refuses the new token ends it: one login, one repeat.
                 var stale = new Client("t1") { NewToken = "t3" };
