@@ -45,14 +45,14 @@ namespace Core
 		}
 		/// <summary>
 		/// The first set of a name stores the value without raising PropertyChanged. Later sets
-		/// raise it only when the value differs, and a null newValue then throws in Equals.
+		/// raise it only when the value differs; null is a value like any other.
 		/// </summary>
 		protected void SetProperty<T>(string propertyName, T newValue)
 		{
 			if (propertyDictionary.ContainsKey(propertyName))
 			{
 				var item = (T)propertyDictionary[propertyName];
-				if (newValue.Equals(item))
+				if (Equals(newValue, item))
 					return;
 				propertyDictionary[propertyName] = newValue;
 				OnPropertyChanged(propertyName);

@@ -77,12 +77,12 @@ namespace Core.Tests
                 ["TITLE"] = "Hello",
                 ["Aps"] = new Hashtable { ["alert"] = "Body", ["Sound"] = "ding.wav" },
                 ["OrderId"] = "7",
-                ["additionaldata"] = "{\"Id\":5,\"Nested\":{\"X\":1.5}}",
+                ["additionaldata"] = "{\"Id\":5,\"Nested\":{\"X\":1.5},\"Other\":{\"X\":2}}",
             });
 
             Assert.Equal(("Hello", "Body", "ding.wav"), (push.Title, push.Message, push.SoundFile));
             Assert.Equal("7", push.AdditionalInfo["orderid"]);
-            Assert.Equal(("5", "1.5"), (push.AdditionalInfo["id"], push.AdditionalInfo["x"]));
+            Assert.Equal(("5", "2"), (push.AdditionalInfo["id"], push.AdditionalInfo["x"]));
             Assert.StartsWith("{\"Id\"", push.AdditionalInfo["additionaldata"]);
 
             var copy = new PushNotification(Utils.ToJson(push));

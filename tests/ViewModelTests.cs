@@ -65,9 +65,11 @@ namespace Core.Tests
             vm.Name = "b";
             vm.Title = "T";
             vm.Title = "T";
-
             Assert.Equal("b", vm.Name);
-            Assert.Equal(new[] { "Name", "Title" }, raised);
+            vm.Name = null;
+
+            Assert.Null(vm.Name);
+            Assert.Equal(new[] { "Name", "Title", "Name" }, raised);
         }
 
         [Fact]

@@ -10,9 +10,9 @@ namespace Core.Services
 		UpMirrored = 2,
 		Bottom = 3,
 		BottomMirrored = 4,
-		Left = 5,
+		LeftMirrored = 5,
 		Right = 6,
 		RightMirrored = 7,
-		LeftMirrored = 8,
+		Left = 8,
 	}
 }

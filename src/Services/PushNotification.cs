@@ -92,7 +92,7 @@ namespace Core.Services
 		        {
 		            // The raw JSON string is kept under "additionaldata" as well as flattened
 		            // below.
-		            AdditionalInfo.Add (key, val);
+		            AdditionalInfo [key] = val;
 		            Logging.Logger.Trace (val, "loadData");
 		            using (System.IO.StringReader sr = new System.IO.StringReader (val)) {
 		                JsonReader reader = new JsonTextReader (sr);
@@ -108,10 +108,9 @@ namespace Core.Services
 		                    case JsonToken.Float:
 		                    case JsonToken.String:
 		                        if (!string.IsNullOrWhiteSpace (currentProperty)) {
-		                            // Dictionary.Add throws on a duplicate key, for example the
-		                            // same name appearing twice or matching a top-level key
-		                            // already added.
-		                            AdditionalInfo.Add (currentProperty, reader.Value.ToString ());
+		                            // A name that appears twice, or matches a key already added,
+		                            // keeps the value that comes last.
+		                            AdditionalInfo [currentProperty] = reader.Value.ToString ();
 		                        }
 		                        break;
 		                    default:
@@ -123,7 +122,7 @@ namespace Core.Services
 		            break;
 		        }
 		    default:
-		        AdditionalInfo.Add (key, val);
+		        AdditionalInfo [key] = val;
 		        break;
 
 		    }

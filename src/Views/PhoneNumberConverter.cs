@@ -17,13 +17,13 @@ namespace Core.Views
 			// digits before formatting.
 			value = new Regex(@"\D").Replace(value, string.Empty);
 			value = value.TrimStart('1');
-			if (value.Length == 7) return System.Convert.ToInt64(value).ToString("###-####");
-			if (value.Length == 8) return System.Convert.ToInt64(value).ToString("(###) ###-##");
-			if (value.Length == 9) return System.Convert.ToInt64(value).ToString("(###) ###-###");
-			if (value.Length == 10) return System.Convert.ToInt64(value).ToString("(###) ###-####");
+			if (value.Length == 7) return System.Convert.ToInt64(value).ToString("000-0000");
+			if (value.Length == 8) return System.Convert.ToInt64(value).ToString("(000) 000-00");
+			if (value.Length == 9) return System.Convert.ToInt64(value).ToString("(000) 000-000");
+			if (value.Length == 10) return System.Convert.ToInt64(value).ToString("(000) 000-0000");
 			// Only digit counts from 7 to 11 are formatted; anything else comes back as the bare
 			// digits.
-			if (value.Length == 11) return System.Convert.ToInt64(value).ToString("+# (###) ###-####");
+			if (value.Length == 11) return System.Convert.ToInt64(value).ToString("+0 (000) 000-0000");
 			return value;
 		}
 
