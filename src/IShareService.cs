@@ -22,7 +22,7 @@ namespace Core
 		void Share(string text);
 	}
 
-	public interface xxIEmailService
+	public interface IEmailService
 	{
 		bool CanSend { get;  } 
 		/// <summary>
