@@ -175,8 +175,7 @@ namespace Core
                 HandleResponse<T>(response);
                 return response;
             }
-            T data = default(T);
-            response = new ApiResponse<T>() { Data = data, Success = false, NoNetwork = true };
+            response = new ApiResponse<T>() { Data = default(T), Success = false, NoNetwork = true };
             HandleResponse(response);
             return response;
         }
@@ -261,9 +260,8 @@ namespace Core
             {
                 return null;
             }
-            var stream = await ((StreamContent)response.Content).ReadAsStreamAsync();
-            var st = stream;
-            return ImageSource.FromStream(() => st);
+            var stream = await response.Content.ReadAsStreamAsync();
+            return ImageSource.FromStream(() => stream);
         }
 
         /// <summary>
@@ -613,15 +611,14 @@ namespace Core
                     var fileContent = new StreamContent(data);
                     // Only AudioWav gets audio/wav. Every other media type is labeled image/png.
                     var contentType = mediaType == MediaTypes.AudioWav ? "audio/wav" : "image/png";
-                    var mName = mediaName;
                     fileContent.Headers.ContentType = MediaTypeHeaderValue.Parse(contentType);
                     fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data");
-                    content.Add(fileContent, '"' + "file" + '"', mName);
+                    content.Add(fileContent, '"' + "file" + '"', mediaName);
                     // These lines run after Add: clearing FileNameStar drops the filename*
                     // parameter and leaves only the quoted name and filename.
                     fileContent.Headers.ContentDisposition.FileNameStar = null;
                     fileContent.Headers.ContentDisposition.Name = '"' + "file" + '"';
-                    fileContent.Headers.ContentDisposition.FileName = mName;
+                    fileContent.Headers.ContentDisposition.FileName = mediaName;
 
                     ApiException apiException = null;
 

@@ -24,14 +24,13 @@ namespace Core
 		{
 			if (value == null)
 				return null;
-			string text = value;
 			Uri uri;
 
-			var validURI = Uri.TryCreate(text, UriKind.Absolute, out uri);
+			var validURI = Uri.TryCreate(value, UriKind.Absolute, out uri);
 
 			if(validURI && uri.Scheme!="file")
 				return ImageSource.FromUri(uri);
-			return ImageSource.FromFile(text);
+			return ImageSource.FromFile(value);
 		}
 	}
 }

@@ -26,10 +26,10 @@ namespace Core
             sb.Insert(sb.Length - 2, "--");
 
 
-            var stringContent = new StreamContent(NonUrlEncodedFormHttpHelper.GenerateStreamFromString(sb.ToString()));
-            stringContent.Headers.Add("Content-Type", "multipart/form-data; boundary=----SkillDrumMobileA0NWgz2aYOOJhe3W");
+            var content = new StreamContent(GenerateStreamFromString(sb.ToString()));
+            content.Headers.Add("Content-Type", "multipart/form-data; boundary=----SkillDrumMobileA0NWgz2aYOOJhe3W");
 
-            return stringContent;
+            return content;
         }
 
         //Used for POST request content

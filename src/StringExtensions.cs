@@ -29,7 +29,7 @@ namespace Core
 		{
 			if (string.IsNullOrWhiteSpace(input))
 				return string.Empty;
-			return new string(input.Cast<char>().Where(c => char.IsDigit(c)).ToArray());
+			return new string(input.Where(c => char.IsDigit(c)).ToArray());
 		}
 
 		public static bool IsNullOrWhiteSpace(this string input)

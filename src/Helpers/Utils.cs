@@ -53,9 +53,9 @@ namespace Core.Helpers {
 			int endMonthsAbsolute = end.Year * 12 + end.Month;
 
 			// start and end can be descimals between month
-			float startTotal = startMonthsAbsolute + ((float)start.Day / (float)DateTime.DaysInMonth(start.Year, start.Month));
-			float endTotal = endMonthsAbsolute + ((float)end.Day / (float)DateTime.DaysInMonth(end.Year, end.Month));
-			return (float)Math.Abs(endTotal - startTotal);
+			float startTotal = startMonthsAbsolute + ((float)start.Day / DateTime.DaysInMonth(start.Year, start.Month));
+			float endTotal = endMonthsAbsolute + ((float)end.Day / DateTime.DaysInMonth(end.Year, end.Month));
+			return Math.Abs(endTotal - startTotal);
 		}
 
 		public static float YearsBetween(this DateTime start, DateTime end) {

@@ -28,8 +28,7 @@ namespace Core.Models
 		/// </summary>
 		public static long getRetentionSince()
 		{
-			System.DateTime dt = System.DateTime.Now.AddDays (-10);
-			return dt.ToBinary ();
+			return System.DateTime.Now.AddDays (-10).ToBinary ();
 		}
 
 		[PrimaryKey,AutoIncrement, Column("id")]
