@@ -1,8 +1,6 @@
 using System;
 using Core.Services;
 using Xamarin.Forms;
-using ModernHttpClient;
-using System.Net.Http;
 
 namespace Core
 {

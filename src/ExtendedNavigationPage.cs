@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xam.Forms.Labs.Mvvm;
 using System.Linq;
-using ModernHttpClient;
 
 namespace Core
 {
