@@ -31,7 +31,7 @@ namespace Core.Helpers {
 	}
 	#endregion
 
-	#region DataCompletion
+	#region NetworkDataException
 	public class NetworkDataException: Exception {
 		public string description { get; set; }
 		public string @field { get; set; }
